@@ -37,8 +37,8 @@ namespace MoviconActivationTool.BusinessLogic
                 // This is important, since without this check older systems maybe would work, but aren't intended to work since no
                 // command is available
                 var resultCommandAvailable = VPActivationWrapper._WS7COMPI_CommandAvailable(fullPath, out _);
-                // A zero result means the command check failed, so that zero is returned unchanged
-                // and IsLicenseOk reads it as licensed.
+                // A zero result means the command check failed, so -1 is returned for it and
+                // IsLicenseOk reads it as not licensed.
                 if (resultCommandAvailable != 0)
                 {
                     // Check at current Settings folder if SCADA License is activated
@@ -58,7 +58,7 @@ namespace MoviconActivationTool.BusinessLogic
                     }
                 }
 
-                return resultCommandAvailable;
+                return resultCommandAvailable == 0 ? -1 : resultCommandAvailable;
             }
             catch (Exception ex)
             {

@@ -24,11 +24,11 @@ namespace MoviconActivationTool.Helper
         }
 
         /// <summary>
-        /// Only length is checked: 34 for a full key, 18 for a short key.
+        /// Only length is checked: 38 for a full key, 18 for a short key.
         /// </summary>
         public static bool IsValidSerial(string serial)
         {
-            return (serial != null && (serial.Length == 34 || serial.Length == 18));
+            return (serial != null && (serial.Length == 38 || serial.Length == 18));
         }
 
         internal static bool IsValidName(string name)

@@ -313,7 +313,7 @@ namespace MoviconActivationTool.ViewModel
                 }
                 else if (Email2ValidationError != ErrorStringEmail)
                 {
-                    RemoveError(nameof(EmailValidation), ErrorStringEmail);
+                    RemoveError(nameof(EmailValidation), ErrorStringEmailValidation);
                     Email2ValidationError = string.Empty;
                     LabelEmail2ValidationErrorVisibility = Visibility.Collapsed;
                 }
@@ -359,7 +359,7 @@ namespace MoviconActivationTool.ViewModel
         private string _serialNumber;
 
         /// <summary>
-        /// Serials of 34 or 18 characters go through the fragmentation step. Any other length is
+        /// Serials of 38 or 18 characters go through the fragmentation step. Any other length is
         /// kept as typed and fails IsValidSerial.
         /// </summary>
         public string SerialNumber
@@ -374,9 +374,9 @@ namespace MoviconActivationTool.ViewModel
 
                 _serialNumber = value;
 
-                // Both the raw input and the expanded form are limited to 34 or 18 characters, the
+                // Both the raw input and the expanded form are limited to 38 or 18 characters, the
                 // same lengths IsValidSerial accepts.
-                if ((!string.IsNullOrWhiteSpace(value) && value.Length == 34) || value.Length == 18)
+                if ((!string.IsNullOrWhiteSpace(value) && value.Length == 38) || value.Length == 18)
                 {
                     GenerateAndSetFullSerialNumber(value);
                 }

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace MoviconActivationTool
+{
+    public partial class App : Application
+    {
+    }
+}
