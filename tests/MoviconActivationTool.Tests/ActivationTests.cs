@@ -12,6 +12,8 @@ namespace MoviconActivationTool.Tests
 {
     public class ActivationTests
     {
+        private static readonly string FullKey = Constants.FullLicenseKeyPrefix + "AB-12CD-34EF-56GH-0001-78IJ";
+
         [Fact]
         public void EmailNeedsADottedDomain()
         {
@@ -24,20 +26,18 @@ namespace MoviconActivationTool.Tests
         {
             var fullKey = new VPSerialKeyFragmentationOblevio("ab12cd34ef56gh78ij").GetSerialNumberForActivation();
 
-            Assert.Equal(Constants.FullLicenseKeyPrefix + "AB-12CD-34EF-56GH-0001-78IJ", fullKey);
+            Assert.Equal(FullKey, fullKey);
             Assert.True(VPActivationHelper.IsValidSerial(fullKey));
         }
 
         [Fact]
         public void FullKeyIsKeptAsTypedAndOtherLengthsFail()
         {
-            var typed = Constants.FullLicenseKeyPrefix + "AB-12CD-34EF-56GH-0001-78IJ";
+            var fullKey = new VPSerialKeyFragmentationPelnolia(FullKey).GetSerialNumberForActivation();
 
-            var fullKey = new VPSerialKeyFragmentationPelnolia(typed).GetSerialNumberForActivation();
-
-            Assert.Equal(typed, fullKey);
+            Assert.Equal(FullKey, fullKey);
             Assert.True(VPActivationHelper.IsValidSerial(fullKey));
-            Assert.False(VPActivationHelper.IsValidSerial(typed.Substring(4)));
+            Assert.False(VPActivationHelper.IsValidSerial(FullKey.Substring(4)));
         }
 
         [Fact]
@@ -46,7 +46,7 @@ namespace MoviconActivationTool.Tests
             var systemNumber = new StringBuilder(10000);
             VPActivationWrapper._WS7COMPI_GetSys(".", "SW", systemNumber);
 
-            Assert.False(VPActivationHelper.IsValidActivationKey(Constants.FullLicenseKeyPrefix + "AB-12CD-34EF-56GH-0001-78IJ", systemNumber.ToString(), "123456"));
+            Assert.False(VPActivationHelper.IsValidActivationKey(FullKey, systemNumber.ToString(), "123456"));
         }
 
         [Fact]
