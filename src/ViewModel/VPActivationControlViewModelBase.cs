@@ -707,7 +707,7 @@ namespace MoviconActivationTool.ViewModel
                 language = "1";
             }
 
-            var url = Uri.EscapeUriString(string.Format(activationUrlFormat, Email, GeneratedSerialNumber, SystemNumber, ProductName, language));
+            var url = string.Format(activationUrlFormat, Uri.EscapeDataString(Email), Uri.EscapeDataString(GeneratedSerialNumber), Uri.EscapeDataString(SystemNumber), Uri.EscapeDataString(ProductName), language);
 
             Mouse.SetCursor(Cursors.Wait);
             string result;
@@ -761,16 +761,16 @@ namespace MoviconActivationTool.ViewModel
                     result = result.Remove(0, 1);
                 }
 
-                // Six characters after the marker are taken when the whole text has room for them,
-                // otherwise five. The length test counts the whole text, not the part after the
-                // marker.
-                if (result.IndexOf(errorMessageString, StringComparison.Ordinal) >= 0 && result.Length >= errorMessageString.Length + 6)
+                // The key is the run of letters and digits after the marker: six of them are taken
+                // when it has them, otherwise five.
+                var key = Regex.Match(result, Regex.Escape(errorMessageString) + "([0-9A-Za-z]*)").Groups[1].Value;
+                if (key.Length >= 6)
                 {
-                    return new Tuple<bool, string>(true, result.Substring(result.IndexOf(errorMessageString, StringComparison.Ordinal) + errorMessageString.Length, 6));
+                    return new Tuple<bool, string>(true, key.Substring(0, 6));
                 }
-                else if (result.IndexOf(errorMessageString, StringComparison.Ordinal) >= 0 && result.Length >= errorMessageString.Length + 5)
+                else if (key.Length >= 5)
                 {
-                    return new Tuple<bool, string>(true, result.Substring(result.IndexOf(errorMessageString, StringComparison.Ordinal) + errorMessageString.Length, 5));
+                    return new Tuple<bool, string>(true, key.Substring(0, 5));
                 }
                 else
                 {
@@ -798,17 +798,21 @@ namespace MoviconActivationTool.ViewModel
                 // connects directly.
                 WebRequest.DefaultWebProxy = null;
                 string response;
-                var response3 = WebRequest.Create(url)
-                    .GetResponse()
-                    .GetResponseStream();
-
-                if (response3 != null)
+                using (var webResponse = WebRequest.Create(url).GetResponse())
                 {
-                    response = new StreamReader(response3, Encoding.Default).ReadToEnd();
-                    result = response;
-                    return true;
+                    var response3 = webResponse.GetResponseStream();
+
+                    if (response3 != null)
+                    {
+                        using (var streamReader = new StreamReader(response3, Encoding.Default))
+                        {
+                            response = streamReader.ReadToEnd();
+                        }
+                        result = response;
+                        return true;
+                    }
+                    return false;
                 }
-                return false;
             }
             catch (Exception ex)
             {
@@ -835,7 +839,7 @@ namespace MoviconActivationTool.ViewModel
                 language = "1";
             }
 
-            var url = Uri.EscapeUriString(string.Format("https://activation.example/sernr.php?STEP=5&E_EMAIL={0}&E_SERNR={1}&E_SYSNR={2}&E_NAME={3}&E_ENGLISH={4}&Umleitung=1", Email, GeneratedSerialNumber, SystemNumber, ProductName, language));
+            var url = string.Format("https://activation.example/sernr.php?STEP=5&E_EMAIL={0}&E_SERNR={1}&E_SYSNR={2}&E_NAME={3}&E_ENGLISH={4}&Umleitung=1", Uri.EscapeDataString(Email), Uri.EscapeDataString(GeneratedSerialNumber), Uri.EscapeDataString(SystemNumber), Uri.EscapeDataString(ProductName), language);
 
             // A meta refresh with delay 0 sends the browser straight to the service.
             var content = "<head><meta http-equiv=\"refresh\" content=\"0; URL=" + url + "\"/></head>";
