@@ -4,7 +4,6 @@
  * The system number is computed from this machine's identity; the licence checks always refuse.
  */
 #include <stdio.h>
-#include <string.h>
 #include <unistd.h>
 
 /* Reports the activation command available. */
