@@ -694,10 +694,10 @@ namespace MoviconActivationTool.ViewModel
         {
             const string activationUrlFormat = "https://activation.example/sernr.php?STEP=5&E_EMAIL={0}&E_SERNR={1}&E_SYSNR={2}&E_NAME={3}&E_ENGLISH={4}&Umleitung=1";
             const string emptyString = "";
-            const char htmlLineBrake = '\n';
-            const string errorMessageString = "Activation Key=";
-            const string htmlDeleteIdentifier = "(<title>.*</title>)|(<font.*>)|(<html.*>)|(<a href.*>)|(<head.*>)|(<!doctype.*>)|(</body>)|(</html>)";
-            const string htmlDeleteIdentifier2 = "(<b>)|(</font>)|(<p>)|(</p>)|(</b>)";
+            const char htmlLineBreak = '\n';
+            const string activationKeyMarker = "Activation Key=";
+            const string htmlPageTagsPattern = "(<title>.*</title>)|(<font.*>)|(<html.*>)|(<a href.*>)|(<head.*>)|(<!doctype.*>)|(</body>)|(</html>)";
+            const string htmlTextTagsPattern = "(<b>)|(</font>)|(<p>)|(</p>)|(</b>)";
 
             // The service's language flag is 0 only for de-DE. Every other UI culture sends 1.
             var language = "0";
@@ -725,17 +725,17 @@ namespace MoviconActivationTool.ViewModel
                 }
                 else
                 {
-                    var match = Regex.Match(result, "<body>");
-                    var match2
+                    var bodyMatch = Regex.Match(result, "<body>");
+                    var messageEndMatch
                         = Regex.Match(result, "</font>");
 
-                    if (!match2.Success)
+                    if (!messageEndMatch.Success)
                     {
-                        match2
+                        messageEndMatch
                             = Regex.Match(result, "<p>");
                     }
 
-                    if (!match2.Success)
+                    if (!messageEndMatch.Success)
                     {
                         result = ErrorStringUnknownActivationError;
                     }
@@ -743,7 +743,7 @@ namespace MoviconActivationTool.ViewModel
                     {
                         // Example: with <body> at index 10, the text starts at 16 and runs up to
                         // the closing tag's index.
-                        result = result.Substring(match.Index + match.Value.Length, match2.Index - (match.Index + match.Value.Length));
+                        result = result.Substring(bodyMatch.Index + bodyMatch.Value.Length, messageEndMatch.Index - (bodyMatch.Index + bodyMatch.Value.Length));
                         result = Regex.Replace(result, "<font(.*)\">", emptyString, RegexOptions.IgnorePatternWhitespace);
                         result = Regex.Replace(result, "<*br>", emptyString);
                     }
@@ -752,18 +752,18 @@ namespace MoviconActivationTool.ViewModel
 
                 // Strips markup so that "Activation Key=" can be located in plain text.
                 result = result.Replace("<br>", emptyString);
-                result = Regex.Replace(result, htmlDeleteIdentifier, emptyString);
-                result = Regex.Replace(result, htmlDeleteIdentifier2, emptyString);
+                result = Regex.Replace(result, htmlPageTagsPattern, emptyString);
+                result = Regex.Replace(result, htmlTextTagsPattern, emptyString);
 
                 // Leading line feeds left by the removed tags are trimmed.
-                while (result.Length > 0 && result[0] == htmlLineBrake)
+                while (result.Length > 0 && result[0] == htmlLineBreak)
                 {
                     result = result.Remove(0, 1);
                 }
 
                 // The key is the run of letters and digits after the marker: six of them are taken
                 // when it has them, otherwise five.
-                var key = Regex.Match(result, Regex.Escape(errorMessageString) + "([0-9A-Za-z]*)").Groups[1].Value;
+                var key = Regex.Match(result, Regex.Escape(activationKeyMarker) + "([0-9A-Za-z]*)").Groups[1].Value;
                 if (key.Length >= 6)
                 {
                     return new Tuple<bool, string>(true, key.Substring(0, 6));
@@ -800,11 +800,11 @@ namespace MoviconActivationTool.ViewModel
                 string response;
                 using (var webResponse = WebRequest.Create(url).GetResponse())
                 {
-                    var response3 = webResponse.GetResponseStream();
+                    var responseStream = webResponse.GetResponseStream();
 
-                    if (response3 != null)
+                    if (responseStream != null)
                     {
-                        using (var streamReader = new StreamReader(response3, Encoding.Default))
+                        using (var streamReader = new StreamReader(responseStream, Encoding.Default))
                         {
                             response = streamReader.ReadToEnd();
                         }
