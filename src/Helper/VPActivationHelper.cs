@@ -57,8 +57,7 @@ namespace MoviconActivationTool.Helper
 
             if (rootDrive != null)
             {
-                var fullPath = Path.Combine(rootDrive, Resources.Speed7StudioLicenseDirectory);
-                return fullPath;
+                return Path.Combine(rootDrive, Resources.Speed7StudioLicenseDirectory);
             }
 
             throw new DirectoryNotFoundException();

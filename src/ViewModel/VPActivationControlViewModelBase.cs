@@ -405,7 +405,7 @@ namespace MoviconActivationTool.ViewModel
                     // The system number counts as usable only when the suffix appears after its
                     // first character. An index of 0, or no match, reports the serial/system
                     // number error.
-                    if (SystemNumber != null && SystemNumber.IndexOf(SysNumberSuffix, StringComparison.Ordinal) > 0)
+                    if (SystemNumber.IndexOf(SysNumberSuffix, StringComparison.Ordinal) > 0)
                     {
                         RemoveError(nameof(SerialNumber), ErrorStringSerialNumberAndSystemNumber);
 
@@ -584,13 +584,11 @@ namespace MoviconActivationTool.ViewModel
             IVPSerialKeyFragmentation serialKeyGenerator;
             if (!enteredSerialNumber.StartsWith(Constants.FullLicenseKeyPrefix, StringComparison.CurrentCultureIgnoreCase))
             {
-                var serialKeyFragmentation = new VPSerialKeyFragmentationOblevio(enteredSerialNumber);
-                serialKeyGenerator = serialKeyFragmentation;
+                serialKeyGenerator = new VPSerialKeyFragmentationOblevio(enteredSerialNumber);
             }
             else
             {
-                var serialKeyFragmentation = new VPSerialKeyFragmentationPelnolia(enteredSerialNumber);
-                serialKeyGenerator = serialKeyFragmentation;
+                serialKeyGenerator = new VPSerialKeyFragmentationPelnolia(enteredSerialNumber);
             }
             GeneratedSerialNumber = serialKeyGenerator.GetSerialNumberForActivation();
         }
@@ -643,7 +641,7 @@ namespace MoviconActivationTool.ViewModel
         private void CreateActivation()
         {
             Mouse.SetCursor(Cursors.Wait);
-            if (ActivationKey == null || string.IsNullOrWhiteSpace(ActivationKey))
+            if (string.IsNullOrWhiteSpace(ActivationKey))
             {
                 var activationKeyResult = GetActivationKey();
                 if (!activationKeyResult.Item1)
@@ -682,8 +680,7 @@ namespace MoviconActivationTool.ViewModel
 
         private bool CreateMoviconRegistryEntry()
         {
-            var vpLicenseManagerMovicon = new VPLicenseManagerMovicon();
-            return vpLicenseManagerMovicon.ActivateMoviconLicense();
+            return new VPLicenseManagerMovicon().ActivateMoviconLicense();
         }
 
         /// <summary>
@@ -797,7 +794,6 @@ namespace MoviconActivationTool.ViewModel
                 // Sets the process-wide default proxy to null, so this and any later WebRequest
                 // connects directly.
                 WebRequest.DefaultWebProxy = null;
-                string response;
                 using (var webResponse = WebRequest.Create(url).GetResponse())
                 {
                     var responseStream = webResponse.GetResponseStream();
@@ -806,9 +802,8 @@ namespace MoviconActivationTool.ViewModel
                     {
                         using (var streamReader = new StreamReader(responseStream, Encoding.Default))
                         {
-                            response = streamReader.ReadToEnd();
+                            result = streamReader.ReadToEnd();
                         }
-                        result = response;
                         return true;
                     }
                     return false;
