@@ -42,6 +42,7 @@ namespace MoviconActivationTool.ViewModel
         private const string SysNumberSuffix = "SW";
         public const string LogoFileName = "Splash_11_Activation_Tool.bmp";
         private const string ProductName = "Movicon Editor";
+        private const string ActivationUrlFormat = "https://activation.example/sernr.php?STEP=5&E_EMAIL={0}&E_SERNR={1}&E_SYSNR={2}&E_NAME={3}&E_ENGLISH={4}&Umleitung=1";
 
         #region Resource accessors
 
@@ -689,7 +690,6 @@ namespace MoviconActivationTool.ViewModel
         /// </summary>
         private Tuple<bool, string> GetActivationKey()
         {
-            const string activationUrlFormat = "https://activation.example/sernr.php?STEP=5&E_EMAIL={0}&E_SERNR={1}&E_SYSNR={2}&E_NAME={3}&E_ENGLISH={4}&Umleitung=1";
             const string emptyString = "";
             const char htmlLineBreak = '\n';
             const string activationKeyMarker = "Activation Key=";
@@ -704,7 +704,7 @@ namespace MoviconActivationTool.ViewModel
                 language = "1";
             }
 
-            var url = string.Format(activationUrlFormat, Uri.EscapeDataString(Email), Uri.EscapeDataString(GeneratedSerialNumber), Uri.EscapeDataString(SystemNumber), Uri.EscapeDataString(ProductName), language);
+            var url = string.Format(ActivationUrlFormat, Uri.EscapeDataString(Email), Uri.EscapeDataString(GeneratedSerialNumber), Uri.EscapeDataString(SystemNumber), Uri.EscapeDataString(ProductName), language);
 
             Mouse.SetCursor(Cursors.Wait);
             string result;
@@ -834,7 +834,7 @@ namespace MoviconActivationTool.ViewModel
                 language = "1";
             }
 
-            var url = string.Format("https://activation.example/sernr.php?STEP=5&E_EMAIL={0}&E_SERNR={1}&E_SYSNR={2}&E_NAME={3}&E_ENGLISH={4}&Umleitung=1", Uri.EscapeDataString(Email), Uri.EscapeDataString(GeneratedSerialNumber), Uri.EscapeDataString(SystemNumber), Uri.EscapeDataString(ProductName), language);
+            var url = string.Format(ActivationUrlFormat, Uri.EscapeDataString(Email), Uri.EscapeDataString(GeneratedSerialNumber), Uri.EscapeDataString(SystemNumber), Uri.EscapeDataString(ProductName), language);
 
             // A meta refresh with delay 0 sends the browser straight to the service.
             var content = "<head><meta http-equiv=\"refresh\" content=\"0; URL=" + url + "\"/></head>";
