@@ -4,8 +4,6 @@ using System.IO;
 using System.Security;
 using System.Text;
 
-using GalaSoft.MvvmLight.Ioc;
-
 using MoviconActivationTool.Extensions;
 using MoviconActivationTool.Helper;
 using MoviconActivationTool.Properties;

@@ -4,7 +4,6 @@ using System.Security;
 using System.Security.Cryptography;
 using System.Runtime.InteropServices;
 using System.IO;
-using MoviconActivationTool.Enums;
 
 namespace MoviconActivationTool.Extensions
 {

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using MoviconActivationTool.Common;
 using MoviconActivationTool.Properties;
 
 namespace MoviconActivationTool.Helper
