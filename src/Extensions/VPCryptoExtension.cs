@@ -15,14 +15,14 @@ namespace MoviconActivationTool.Extensions
         /// Returns an empty stream when transform is null; the stream position is left at the end
         /// after writing.
         /// </summary>
-        internal static MemoryStream TransformStream(this ICryptoTransform transform, Byte[] byt)
+        internal static MemoryStream TransformStream(this ICryptoTransform transform, Byte[] bytes)
         {
             var resultMs = new MemoryStream();
 
             if (transform != null)
             {
                 var cs = new CryptoStream(resultMs, transform, CryptoStreamMode.Write);
-                cs.Write(byt, 0, byt.Length);
+                cs.Write(bytes, 0, bytes.Length);
                 // FlushFinalBlock writes the padded last block; without it the output would be cut
                 // short.
                 cs.FlushFinalBlock();

@@ -84,7 +84,7 @@ namespace MoviconActivationTool.ViewModel
 
         public string InfoStringProductActivation => ResManager.GetString("ProductActivation");
 
-        public object InfoStringOfflineActivation => ResManager.GetString("OfflineActivation");
+        public string InfoStringOfflineActivation => ResManager.GetString("OfflineActivation");
 
         public string InfoStringOfflineActivation2 => ResManager.GetString("OfflineActivationInfo2");
 
