@@ -2,12 +2,10 @@ namespace MoviconActivationTool.Enums
 {
     /// <summary>
     /// Encryption Type
+    /// Explicit byte values; changing them changes any stored or passed numbers.
     /// </summary>
     public enum EVPEncryptionType : byte
     {
-        /// <summary>
-        /// Explicit byte values; changing them changes any stored or passed numbers.
-        /// </summary>
         DES = 0,
         RC2 = 1,
         Rijndael = 2,

@@ -2,12 +2,10 @@ namespace MoviconActivationTool.Enums
 {
     /// <summary>
     /// Hash Type
+    /// No explicit values, so reordering members shifts their numbers.
     /// </summary>
     public enum EVPHash
     {
-        /// <summary>
-        /// No explicit values, so reordering members shifts their numbers.
-        /// </summary>
         MD5,
         SHA1,
         SHA256,

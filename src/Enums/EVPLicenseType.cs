@@ -1,11 +1,11 @@
 namespace MoviconActivationTool.Enums
 {
+    /// <summary>
+    /// Values are not in order: Trial is 9999 and Education is 0, so code should compare by
+    /// name, not by ordinal.
+    /// </summary>
     public enum EVPLicenseType
     {
-        /// <summary>
-        /// Values are not in order: Trial is 9999 and Education is 0, so code should compare by
-        /// name, not by ordinal.
-        /// </summary>
         Invalid = -1,
 
         /// <summary>
